@@ -22,10 +22,6 @@ namespace HarmonyLib
 
     public class Harmony
     {
-        public string Id { get; }
-
-        public Harmony(string id) => Id = id;
-
         public static Harmony CreateAndPatchAll(Type type)
         {
             var harmony = new Lib.Harmony(type.FullName);
@@ -35,7 +31,7 @@ namespace HarmonyLib
                 if (patch != null && method.Name == "Postfix")
                     harmony.Patch(Lib.AccessTools.Method(patch.declaringType, patch.methodName), postfix: new Lib.HarmonyMethod(method));
             }
-            return new Harmony(type.FullName);
+            return new Harmony();
         }
     }
 }
