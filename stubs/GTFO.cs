@@ -130,9 +130,10 @@ namespace GameData
             public List<T> Blocks = new();
         }
 
+        private static readonly JsonSerializerOptions Options = new() { IncludeFields = true };
+
         private static List<T> Blocks => JsonSerializer.Deserialize<BlockFile>(
-            File.ReadAllText(Path.Combine(ConfigManager.CustomPath, $"GameData_{typeof(T).Name}_bin.json")),
-            new JsonSerializerOptions { IncludeFields = true }).Blocks;
+            File.ReadAllText(Path.Combine(ConfigManager.CustomPath, $"GameData_{typeof(T).Name}_bin.json")), Options).Blocks;
 
         public static uint GetBlockID(string name) => Blocks.FirstOrDefault(block => block.name == name)?.persistentID ?? 0;
 

@@ -37,8 +37,9 @@ public static class Host
             foreach (var zone in Builder.CurrentFloor.m_zones)
             {
                 var door = zone.m_sourceGate.SpawnedDoor;
-                if (door.LastStatus != eDoorStatus.Closed || !door.m_locks.DoorCanInteract.Invoke())
-                    Console.WriteLine($"Door of {zone.LayerType} {zone.LocalIndex}: {door.LastStatus}, interactable: {door.m_locks.DoorCanInteract.Invoke()}");
+                var interactable = door.m_locks.DoorCanInteract.Invoke();
+                if (door.LastStatus != eDoorStatus.Closed || !interactable)
+                    Console.WriteLine($"Door of {zone.LayerType} {zone.LocalIndex}: {door.LastStatus}, interactable: {interactable}");
                 foreach (var terminal in zone.TerminalsSpawnedInZone)
                     foreach (var log in terminal.m_localLogs)
                         Console.WriteLine($"Log on {terminal.PublicName}: {log.FileName}: {log.FileContent.UntranslatedText}");
