@@ -56,37 +56,37 @@ namespace RundownProgression.Patches
                 {
                     List<bool> CheckReq = new();
 
-                    foreach (ExpeditionFinder tempData9 in ScriptData.Requirements)
+                    foreach (ExpeditionFinder requirement in ScriptData.Requirements)
                     {
-                        CustomExpeditionData tempCurrentExpedition = null;
-                        ClearData tempCurrentClearData = null;
+                        CustomExpeditionData requiredExpedition = null;
+                        ClearData requiredClearData = null;
                          
-                            switch (tempData9.Tier)
+                            switch (requirement.Tier)
                         {
                             case eRundownTier.TierA:
-                                tempCurrentExpedition = RundownProgressionSetup.ProgInfo[0].TierAExpeditions[tempData9.ExpeditionIndex];
-                                tempCurrentClearData = ClearTrackingFileSetup.ClearData.TierAClearData[tempData9.ExpeditionIndex];
+                                requiredExpedition = RundownProgressionSetup.ProgInfo[0].TierAExpeditions[requirement.ExpeditionIndex];
+                                requiredClearData = ClearTrackingFileSetup.ClearData.TierAClearData[requirement.ExpeditionIndex];
                                 break;
                             case eRundownTier.TierB:
-                                tempCurrentExpedition = RundownProgressionSetup.ProgInfo[0].TierBExpeditions[tempData9.ExpeditionIndex];
-                                tempCurrentClearData = ClearTrackingFileSetup.ClearData.TierBClearData[tempData9.ExpeditionIndex];
+                                requiredExpedition = RundownProgressionSetup.ProgInfo[0].TierBExpeditions[requirement.ExpeditionIndex];
+                                requiredClearData = ClearTrackingFileSetup.ClearData.TierBClearData[requirement.ExpeditionIndex];
                                 break;
                             case eRundownTier.TierC:
-                                tempCurrentExpedition = RundownProgressionSetup.ProgInfo[0].TierCExpeditions[tempData9.ExpeditionIndex];
-                                tempCurrentClearData = ClearTrackingFileSetup.ClearData.TierCClearData[tempData9.ExpeditionIndex];
+                                requiredExpedition = RundownProgressionSetup.ProgInfo[0].TierCExpeditions[requirement.ExpeditionIndex];
+                                requiredClearData = ClearTrackingFileSetup.ClearData.TierCClearData[requirement.ExpeditionIndex];
                                 break;
                             case eRundownTier.TierD:
-                                tempCurrentExpedition = RundownProgressionSetup.ProgInfo[0].TierDExpeditions[tempData9.ExpeditionIndex];
-                                tempCurrentClearData = ClearTrackingFileSetup.ClearData.TierDClearData[tempData9.ExpeditionIndex];
+                                requiredExpedition = RundownProgressionSetup.ProgInfo[0].TierDExpeditions[requirement.ExpeditionIndex];
+                                requiredClearData = ClearTrackingFileSetup.ClearData.TierDClearData[requirement.ExpeditionIndex];
                                 break;
                             case eRundownTier.TierE:
-                                tempCurrentExpedition = RundownProgressionSetup.ProgInfo[0].TierEExpeditions[tempData9.ExpeditionIndex];
-                                tempCurrentClearData = ClearTrackingFileSetup.ClearData.TierEClearData[tempData9.ExpeditionIndex];
+                                requiredExpedition = RundownProgressionSetup.ProgInfo[0].TierEExpeditions[requirement.ExpeditionIndex];
+                                requiredClearData = ClearTrackingFileSetup.ClearData.TierEClearData[requirement.ExpeditionIndex];
                                 break;
                         }
 
                         #region Clear until Unlock Statement Code Verstion
-                        if ((tempCurrentClearData.HighClears >= tempData9.HighClearsReq) && (tempCurrentClearData.SecondaryClears >= tempData9.SecondaryClearsReq) && (tempCurrentClearData.OverloadClears >= tempData9.OverClearsReq) && (tempCurrentClearData.PEClears >= tempData9.PEClearsReq))
+                        if ((requiredClearData.HighClears >= requirement.HighClearsReq) && (requiredClearData.SecondaryClears >= requirement.SecondaryClearsReq) && (requiredClearData.OverloadClears >= requirement.OverClearsReq) && (requiredClearData.PEClears >= requirement.PEClearsReq))
                         {
                             CheckReq.Add(true);
                             PluginSetup.logSource.LogDebug("Requirement Met!");
@@ -142,36 +142,36 @@ namespace RundownProgression.Patches
                 foreach (TerminalLogData logInfo in CurrentExpedition.TerminalLogsToAdd)
                 {
                     List<bool> CheckReq = new();
-                    foreach (ExpeditionFinder tempData10 in logInfo.Requirement)
+                    foreach (ExpeditionFinder requirement in logInfo.Requirement)
                     {
-                        CustomExpeditionData tempCurrentExpedition = null;
-                        ClearData tempCurrentClearData = null;
+                        CustomExpeditionData requiredExpedition = null;
+                        ClearData requiredClearData = null;
 
-                        switch (tempData10.Tier)
+                        switch (requirement.Tier)
                         {
                             case eRundownTier.TierA:
-                                tempCurrentExpedition = RundownProgressionSetup.ProgInfo[0].TierAExpeditions[tempData10.ExpeditionIndex];
-                                tempCurrentClearData = ClearTrackingFileSetup.ClearData.TierAClearData[tempData10.ExpeditionIndex];
+                                requiredExpedition = RundownProgressionSetup.ProgInfo[0].TierAExpeditions[requirement.ExpeditionIndex];
+                                requiredClearData = ClearTrackingFileSetup.ClearData.TierAClearData[requirement.ExpeditionIndex];
                                 break;
                             case eRundownTier.TierB:
-                                tempCurrentExpedition = RundownProgressionSetup.ProgInfo[0].TierBExpeditions[tempData10.ExpeditionIndex];
-                                tempCurrentClearData = ClearTrackingFileSetup.ClearData.TierBClearData[tempData10.ExpeditionIndex];
+                                requiredExpedition = RundownProgressionSetup.ProgInfo[0].TierBExpeditions[requirement.ExpeditionIndex];
+                                requiredClearData = ClearTrackingFileSetup.ClearData.TierBClearData[requirement.ExpeditionIndex];
                                 break;
                             case eRundownTier.TierC:
-                                tempCurrentExpedition = RundownProgressionSetup.ProgInfo[0].TierCExpeditions[tempData10.ExpeditionIndex];
-                                tempCurrentClearData = ClearTrackingFileSetup.ClearData.TierCClearData[tempData10.ExpeditionIndex];
+                                requiredExpedition = RundownProgressionSetup.ProgInfo[0].TierCExpeditions[requirement.ExpeditionIndex];
+                                requiredClearData = ClearTrackingFileSetup.ClearData.TierCClearData[requirement.ExpeditionIndex];
                                 break;
                             case eRundownTier.TierD:
-                                tempCurrentExpedition = RundownProgressionSetup.ProgInfo[0].TierDExpeditions[tempData10.ExpeditionIndex];
-                                tempCurrentClearData = ClearTrackingFileSetup.ClearData.TierDClearData[tempData10.ExpeditionIndex];
+                                requiredExpedition = RundownProgressionSetup.ProgInfo[0].TierDExpeditions[requirement.ExpeditionIndex];
+                                requiredClearData = ClearTrackingFileSetup.ClearData.TierDClearData[requirement.ExpeditionIndex];
                                 break;
                             case eRundownTier.TierE:
-                                tempCurrentExpedition = RundownProgressionSetup.ProgInfo[0].TierEExpeditions[tempData10.ExpeditionIndex];
-                                tempCurrentClearData = ClearTrackingFileSetup.ClearData.TierEClearData[tempData10.ExpeditionIndex];
+                                requiredExpedition = RundownProgressionSetup.ProgInfo[0].TierEExpeditions[requirement.ExpeditionIndex];
+                                requiredClearData = ClearTrackingFileSetup.ClearData.TierEClearData[requirement.ExpeditionIndex];
                                 break;
                         }
 
-                        if ((tempCurrentClearData.HighClears >= tempData10.HighClearsReq) && (tempCurrentClearData.SecondaryClears >= tempData10.SecondaryClearsReq) && (tempCurrentClearData.OverloadClears >= tempData10.OverClearsReq) && (tempCurrentClearData.PEClears >= tempData10.PEClearsReq))
+                        if ((requiredClearData.HighClears >= requirement.HighClearsReq) && (requiredClearData.SecondaryClears >= requirement.SecondaryClearsReq) && (requiredClearData.OverloadClears >= requirement.OverClearsReq) && (requiredClearData.PEClears >= requirement.PEClearsReq))
                         {
                             CheckReq.Add(true);
                             PluginSetup.logSource.LogDebug("Requirement Met!");

@@ -159,35 +159,35 @@ public static class PageRundown_UpdateExpProg
                 foreach (var item in data.LockData.ExpeditionRequirements)
                 {
                     #region Finding relevant data
-                    CustomExpeditionData cd = null;
-                    ClearData cdt = null;
+                    CustomExpeditionData requiredExpedition = null;
+                    ClearData requiredClearData = null;
                     switch (item.Tier)
                     {
                         case eRundownTier.TierA:
-                            cd = RundownProgressionSetup.ProgInfo[0].TierAExpeditions[item.ExpeditionIndex];
-                            cdt = ClearTrackingFileSetup.ClearData.TierAClearData[item.ExpeditionIndex];
+                            requiredExpedition = RundownProgressionSetup.ProgInfo[0].TierAExpeditions[item.ExpeditionIndex];
+                            requiredClearData = ClearTrackingFileSetup.ClearData.TierAClearData[item.ExpeditionIndex];
                             break;
                         case eRundownTier.TierB:
-                            cd = RundownProgressionSetup.ProgInfo[0].TierBExpeditions[item.ExpeditionIndex];
-                            cdt = ClearTrackingFileSetup.ClearData.TierBClearData[item.ExpeditionIndex];
+                            requiredExpedition = RundownProgressionSetup.ProgInfo[0].TierBExpeditions[item.ExpeditionIndex];
+                            requiredClearData = ClearTrackingFileSetup.ClearData.TierBClearData[item.ExpeditionIndex];
                             break;
                         case eRundownTier.TierC:
-                            cd = RundownProgressionSetup.ProgInfo[0].TierCExpeditions[item.ExpeditionIndex];
-                            cdt = ClearTrackingFileSetup.ClearData.TierCClearData[item.ExpeditionIndex];
+                            requiredExpedition = RundownProgressionSetup.ProgInfo[0].TierCExpeditions[item.ExpeditionIndex];
+                            requiredClearData = ClearTrackingFileSetup.ClearData.TierCClearData[item.ExpeditionIndex];
                             break;
                         case eRundownTier.TierD:
-                            cd = RundownProgressionSetup.ProgInfo[0].TierDExpeditions[item.ExpeditionIndex];
-                            cdt = ClearTrackingFileSetup.ClearData.TierDClearData[item.ExpeditionIndex];
+                            requiredExpedition = RundownProgressionSetup.ProgInfo[0].TierDExpeditions[item.ExpeditionIndex];
+                            requiredClearData = ClearTrackingFileSetup.ClearData.TierDClearData[item.ExpeditionIndex];
                             break;
                         case eRundownTier.TierE:
-                            cd = RundownProgressionSetup.ProgInfo[0].TierEExpeditions[item.ExpeditionIndex];
-                            cdt = ClearTrackingFileSetup.ClearData.TierEClearData[item.ExpeditionIndex];
+                            requiredExpedition = RundownProgressionSetup.ProgInfo[0].TierEExpeditions[item.ExpeditionIndex];
+                            requiredClearData = ClearTrackingFileSetup.ClearData.TierEClearData[item.ExpeditionIndex];
                             break;
                     }
                     #endregion
 
-                    if (cdt.HighClears >= item.HighClearsReq && cdt.SecondaryClears >= item.SecondaryClearsReq &&
-                        cdt.OverloadClears >= item.OverClearsReq && cdt.PEClears >= item.PEClearsReq)
+                    if (requiredClearData.HighClears >= item.HighClearsReq && requiredClearData.SecondaryClears >= item.SecondaryClearsReq &&
+                        requiredClearData.OverloadClears >= item.OverClearsReq && requiredClearData.PEClears >= item.PEClearsReq)
                     {
                         if (item.ChangeExpeditionAccessebility)
                         {
