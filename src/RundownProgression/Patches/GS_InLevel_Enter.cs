@@ -52,11 +52,11 @@ namespace RundownProgression.Patches
 
             if (CurrentExpedition.DoorsToEdit.Count > 0)
             {
-                foreach (DoorData ScriptData in CurrentExpedition.DoorsToEdit)
+                foreach (DoorData doorToEdit in CurrentExpedition.DoorsToEdit)
                 {
                     List<bool> CheckReq = new();
 
-                    foreach (ExpeditionFinder requirement in ScriptData.Requirements)
+                    foreach (ExpeditionFinder requirement in doorToEdit.Requirements)
                     {
                         CustomExpeditionData requiredExpedition = null;
                         ClearData requiredClearData = null;
@@ -105,9 +105,9 @@ namespace RundownProgression.Patches
                         {
                             LG_Zone TargetZone;
 
-                            Builder.CurrentFloor.TryGetZoneByLocalIndex(ScriptData.ZoneDimension, ScriptData.ZoneLayer, ScriptData.ZoneIndex, out TargetZone);
+                            Builder.CurrentFloor.TryGetZoneByLocalIndex(doorToEdit.ZoneDimension, doorToEdit.ZoneLayer, doorToEdit.ZoneIndex, out TargetZone);
 
-                            if (ScriptData.RemoveInteraction)
+                            if (doorToEdit.RemoveInteraction)
                             {
                                 LG_SecurityDoor SecDoor = TargetZone.m_sourceGate.SpawnedDoor.TryCast<LG_SecurityDoor>();
                                 SecDoor.m_locks.DoorCanInteract -= (Il2CppSystem.Func<bool>)((Func<bool>)(() => SecDoor.InteractionAllowed));
@@ -115,9 +115,9 @@ namespace RundownProgression.Patches
 
                                 StructClassInfo.SecurityTokenStruct SyncData = new StructClassInfo.SecurityTokenStruct
                                 {
-                                    DoorDimensionIndex = (int)ScriptData.ZoneDimension,
-                                    DoorLayer = (int)ScriptData.ZoneLayer,
-                                    DoorZoneIndex = (int)ScriptData.ZoneIndex
+                                    DoorDimensionIndex = (int)doorToEdit.ZoneDimension,
+                                    DoorLayer = (int)doorToEdit.ZoneLayer,
+                                    DoorZoneIndex = (int)doorToEdit.ZoneIndex
                                 };
 
                                 NetworkAPI.InvokeEvent("Sync_Door_Change", SyncData);
@@ -126,7 +126,7 @@ namespace RundownProgression.Patches
                             }
                             else
                             {
-                                TargetZone.m_sourceGate.SpawnedDoor.AttemptOpenCloseInteraction(ScriptData.OnlyUnlock);
+                                TargetZone.m_sourceGate.SpawnedDoor.AttemptOpenCloseInteraction(doorToEdit.OnlyUnlock);
                                 PluginSetup.logSource.LogDebug("Unlocking zone door for ZONE_" + TargetZone.NavInfo.Number);
                             }
 
