@@ -12,7 +12,7 @@ namespace RundownProgression.PluginInfo
     {
         
 
-        public static void SyncDoorLock(ulong x, StructClassInfo.SecurityTokenStruct Packet)
+        public static void SyncDoorLock(ulong sender, StructClassInfo.SecurityTokenStruct Packet)
         {
             if (Builder.CurrentFloor == null)
                 return;
