@@ -31,11 +31,9 @@ namespace ExtraSettings.PluginInfo
             {
                 Directory.CreateDirectory(DirectoryPath);
 
-                var Data = ClearData = new ClearJsonFile();
+                ClearData = new ClearJsonFile();
 
-                string jsonString;
-
-                jsonString = JsonSerializer.Serialize(Data, new JsonSerializerOptions
+                string jsonString = JsonSerializer.Serialize(ClearData, new JsonSerializerOptions
                 {
                     IncludeFields = true,
                     WriteIndented = true,

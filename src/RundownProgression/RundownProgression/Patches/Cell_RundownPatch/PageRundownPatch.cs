@@ -276,17 +276,16 @@ public static class PageRundown_UpdateExpProg
     {
         if ((AllTotalClearData.HighClears >= TierProgression.HighClears && AllTotalClearData.SecondaryClears >= TierProgression.SecondaryClears && AllTotalClearData.OverloadClears >= TierProgression.OverloadClears && AllTotalClearData.PEClears >= TierProgression.PEClears) || CustomexpeditionData.LockData.AlwaysUnlocked)
         {
-            var expcleardata = ExpeditionClearData;
-            string mainclears = expcleardata.HighClears.ToString();
+            string mainclears = ExpeditionClearData.HighClears.ToString();
             string secondaryclears = "-";
             string overclears = "-";
             string peclears = "-";
             if (RundownManager.HasSecondaryLayer(IconToEdit.DataBlock))
-                secondaryclears = expcleardata.SecondaryClears.ToString();
+                secondaryclears = ExpeditionClearData.SecondaryClears.ToString();
             if (RundownManager.HasThirdLayer(IconToEdit.DataBlock))
-                overclears = expcleardata.OverloadClears.ToString();
+                overclears = ExpeditionClearData.OverloadClears.ToString();
             if (RundownManager.HasAllCompletetionPossibility(IconToEdit.DataBlock))
-                peclears = expcleardata.PEClears.ToString();
+                peclears = ExpeditionClearData.PEClears.ToString();
             IconToEdit.SetStatus((eExpeditionIconStatus)4,mainclears,secondaryclears,overclears,peclears,1);
             IconToEdit.Accessibility = eExpeditionAccessibility.AlwaysAllow;
         }
