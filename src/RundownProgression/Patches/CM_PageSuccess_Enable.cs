@@ -26,7 +26,7 @@ namespace RundownProgression.Patches
                 ClearData CurrentClearData = null;
 
                 var expedition = RundownManager.GetActiveExpeditionData();
-                switch (RundownManager.GetActiveExpeditionData().tier)
+                switch (expedition.tier)
                 {
                     case eRundownTier.TierA:
                         CurrentExpedition = RundownProgressionSetup.ProgInfo[0].TierAExpeditions[expedition.expeditionIndex];
